@@ -47,7 +47,7 @@ namespace JALRINOR.wt
         }
         private void ReceiveSerialData()
         {
-            while (true)
+            while (!IsDisposed)
             {
                 ProcessDelegate obj = new ProcessDelegate(LabelShow);
                 var data = ModbusTCPRead(5, 1).Trim('\n');
@@ -55,7 +55,7 @@ namespace JALRINOR.wt
                 {
                     try
                     {
-                        PSN = ModbusTCPReadString(25, 30).Replace("\0", string.Empty);
+                        PSN = ModbusTCPReadString(25, 20).Replace("\0", string.Empty);
                         PSN2 = ModbusTCPReadString(45, 20).Replace("\0", string.Empty);
                         PSN3 = ModbusTCPReadString(65, 20).Replace("\0", string.Empty);
                         label1.Invoke(obj);
@@ -209,7 +209,7 @@ namespace JALRINOR.wt
 
                     if (res1032 != null)
                     {
-                        if (WI6041(PSNBox.Text, SNMBox.Text, KPNMBox.Text, res1032) == true)
+                        if (WI6041(LineNameBox.Text, StationBox.Text, StationIDBox.Text, res1032) == true)
                         {
                             Entity.Base_Log logModel = new Entity.Base_Log();
                             logModel.CreateUserID = FrmLogin.LoginUserID;
@@ -244,7 +244,6 @@ namespace JALRINOR.wt
         {
             try
             {
-                receiveDataThread.Suspend();
                 receiveDataThread.Abort();
             }
             catch (Exception ex)
@@ -390,6 +389,7 @@ namespace JALRINOR.wt
                 NetworkInterface[] interfaces = NetworkInterface.GetAllNetworkInterfaces();
                 foreach (NetworkInterface ni in interfaces)
                 {
+                    if (ni.NetworkInterfaceType == NetworkInterfaceType.Loopback) continue;
                     return BitConverter.ToString(ni.GetPhysicalAddress().GetAddressBytes()); //物理地址
                 }
             }
