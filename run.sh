@@ -43,7 +43,10 @@ start)
     done
     endpoint=$(grep -o 'http://[^"]*' src/App.config | head -1)
     key=$(grep -o 'encryptionKey = "[^"]*' src/wt/Frmwt.cs | cut -d'"' -f2)
-    mono stubs/Mes/bin/Debug/net48/Mes.exe "$endpoint" "$key" stubs/Mes/mes.json > mes.log 2>&1 &
+    # the MES stand-in knows this machine as its first station, by the MAC that the window sends
+    mac=$(csharp -r:src/bin/Debug/net48/JALRINOR.exe -e 'print(JALRINOR.wt.Frmwt.GetMacByNetworkInterface());' | tr - :)
+    sed "0,/\"mac\": \"[^\"]*\"/s//\"mac\": \"$mac\"/" stubs/Mes/mes.json > stubs/Mes/bin/mes.json
+    mono stubs/Mes/bin/Debug/net48/Mes.exe "$endpoint" "$key" stubs/Mes/bin/mes.json > mes.log 2>&1 &
     mes=$!
     if [ -n "$DISPLAY" ]; then window=""; else window="xvfb-run -a"; fi
     $window mono src/bin/Debug/net48/JALRINOR.exe > window.log 2>&1 &

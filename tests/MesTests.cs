@@ -59,8 +59,8 @@ namespace Tests
                 Assert.Equal(10, Station.Plc.Raise("PSN0001", 20000));
                 Assert.Equal("V1", (string)Station.Mes.Bindings["PSN0001"]["KP_Value"]);
                 Assert.Equal("ST0101", (string)Station.Mes.Results.Single()["testStationId"]);
-                Assert.StartsWith("重量:PSN0001,称重条码:S1,工单号:K1", station.Logged().First());
-                Assert.StartsWith("重量:PSN0001,", station.Grid().First());
+                Assert.Equal("PSN:PSN0001,S_NM:S1,KP_NM:K1,KP_Value:V1", station.Logged().First());
+                Assert.Equal("PSN:PSN0001,S_NM:S1,KP_NM:K1,KP_Value:V1", station.Grid().First());
                 JObject bound = JObject.Parse("{\"content\":{\"PSN\":\"PSN0001\"}}");
                 Assert.False(station.On(() => station.Form.WI6041("L01", "四码合一", "ST0999", bound)));
                 Assert.Contains("MES接口WI6041数据提交失败", station.Logged());

@@ -1,5 +1,6 @@
 using System;
 using System.Data;
+using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Threading;
@@ -9,6 +10,7 @@ using JALRINOR.BLL;
 using JALRINOR.WebService;
 using JALRINOR.wt;
 using Mes;
+using Newtonsoft.Json.Linq;
 using Plc;
 using Xunit;
 
@@ -52,7 +54,7 @@ namespace Tests
             RunMes("mes.json");
         }
 
-        /// <summary>Starts the MES stand-in on the data file, or leaves it stopped when that is null.</summary>
+        /// <summary>Starts the MES stand-in on the data file, its first station being this one, or leaves it stopped when that is null.</summary>
         public void RunMes(string dataFile)
         {
             Mes?.Stop();
@@ -60,6 +62,11 @@ namespace Tests
             if (dataFile == null)
                 return;
             string key = (string)typeof(Frmwt).GetField("encryptionKey", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(Form);
+            JObject data = JObject.Parse(File.ReadAllText(dataFile));
+            foreach (JToken station in data["stations"].Take(1))
+                station["mac"] = Text("macBox").Replace('-', ':');
+            dataFile = Path.GetTempFileName();
+            File.WriteAllText(dataFile, data.ToString());
             Mes = new MesServer(new WMISoapClient().Endpoint.Address.Uri.ToString(), key, dataFile);
             Mes.Start();
         }

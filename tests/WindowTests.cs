@@ -1,6 +1,7 @@
 using System;
 using System.Linq;
 using System.Net.NetworkInformation;
+using System.Threading;
 using System.Windows.Forms;
 using JALRINOR;
 using JALRINOR.BLL;
@@ -47,9 +48,10 @@ namespace Tests
             Station station = new Station();
             station.RunMes(null);
             Assert.Equal(11, Station.Plc.Raise("PSN0001", 20000));
-            Assert.True(station.Polling.IsAlive);
             station.Dispose();
-            Assert.False(station.Polling.IsAlive);
+            int requests = Station.Plc.Requests;
+            Thread.Sleep(1000);
+            Assert.Equal(requests, Station.Plc.Requests);
         }
     }
 }

@@ -75,7 +75,7 @@ namespace JALRINOR.wt
             string s = "";
             for (int i = 0; i < quantity; i++)
             {
-                s = s + values[i].ToString("X");
+                s = s + values[i].ToString("X4");
             }
             return hexStrToStr(s);
         }
@@ -124,7 +124,10 @@ namespace JALRINOR.wt
                 tcpClient.ConnectionTimeout = 500;
                 tcpClient.Connect();        // 显式连接服务器
                 ProcessDelegate obj = new ProcessDelegate(ButtonLimeColor);
-                radioButton1.Invoke(obj);
+                if (this.IsHandleCreated)
+                {
+                    radioButton1.Invoke(obj);
+                }
                 isTryingToCon = true;
             }
             catch (Exception ex)
@@ -215,7 +218,7 @@ namespace JALRINOR.wt
                             logModel.CreateUserID = FrmLogin.LoginUserID;
                             logModel.CreateUserName = FrmLogin.loginUserName;
                             logModel.LocalIP = FrmLogin.LocalIP;
-                            logModel.LogMessage = "重量:" + PSNBox.Text + ",称重条码:" + SNMBox.Text + ",工单号:" + KPNMBox.Text + ",MES条码:" + KPNMBox.Text;
+                            logModel.LogMessage = "PSN:" + PSNBox.Text + ",S_NM:" + SNMBox.Text + ",KP_NM:" + KPNMBox.Text + ",KP_Value:" + KPValueBox.Text;
                             logModel.Type = "称重";
                             logModel.ClassName = (typeof(FrmLogin)).ToString();
                             System_Bll.WriteLogToDB(logModel);
@@ -267,7 +270,7 @@ namespace JALRINOR.wt
         /// <returns></returns>
         public JObject WI6027()
         {
-            string strMac = "D0:8E:79:02:CF:91";
+            string strMac = macBox.Text.Replace('-', ':');
             string jsonWI6027 = "{";
             jsonWI6027 += "\"user\":\"<user>\",";
             jsonWI6027 += "\"password\":\"<password>\",";
@@ -275,7 +278,7 @@ namespace JALRINOR.wt
             jsonWI6027 += "\"servername\":\"London\",";
             jsonWI6027 += "\"methodparameter\":{";
             jsonWI6027 += "\"mac\":\"" + strMac + "\",";
-            jsonWI6027 += "\"hostName\":\"PC-20230103TQKE\"";
+            jsonWI6027 += "\"hostName\":\"" + Environment.MachineName + "\"";
             jsonWI6027 += "}}";
             JObject outWI6027 = MES_Interface(jsonWI6027, encryptionKey);
             return outWI6027;
@@ -294,8 +297,8 @@ namespace JALRINOR.wt
             json += "\"servername\":\"London\",";
             json += "\"methodparameter\":{";
             json += "\"BarCode\":\"" + BarCode + "\",";
-            json += "\"HostName\":\"station-PC\",";
-            json += "\"Mac\":\"6A:15:63:C3:CC:EA\"";
+            json += "\"HostName\":\"" + Environment.MachineName + "\",";
+            json += "\"Mac\":\"" + macBox.Text.Replace('-', ':') + "\"";
             json += "}";
             json += "}";
             JObject outWI601K = MES_Interface(json, encryptionKey);
@@ -358,7 +361,7 @@ namespace JALRINOR.wt
                 "\n\"workordernumber\":\"100000236815\", \n\"testStationId\":\"" + StationID + "\", " +
                 "\n\"testStationName\":\"" + Station + "\", " +
                 "\n\"linename\":\"" + Line + "\", " +
-                "\n\"hostname\":\"admin-PC-0930\", " +
+                "\n\"hostname\":\"" + Environment.MachineName + "\", " +
                 "\n\"testTime\":\"" + String.Format("{0:yyyy-MM-dd HH:mm:ss.fff}", DateTime.Now) + "\", " +
                 "\n\"testModel\":\"S87567GB002_BLK1\", " +
                 "\n\"testWorkID\":\"\", \n\"Fixture\":\"\", " +
@@ -389,7 +392,7 @@ namespace JALRINOR.wt
                 NetworkInterface[] interfaces = NetworkInterface.GetAllNetworkInterfaces();
                 foreach (NetworkInterface ni in interfaces)
                 {
-                    if (ni.NetworkInterfaceType == NetworkInterfaceType.Loopback) continue;
+                    if (ni.NetworkInterfaceType == NetworkInterfaceType.Loopback || ni.NetworkInterfaceType == NetworkInterfaceType.Tunnel) continue;
                     return BitConverter.ToString(ni.GetPhysicalAddress().GetAddressBytes()); //物理地址
                 }
             }

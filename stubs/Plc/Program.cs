@@ -13,6 +13,8 @@ namespace Plc
     public class PlcServer
     {
         public readonly int[] Registers = new int[100];
+        /// <summary>The requests answered so far.</summary>
+        public int Requests;
         private readonly int port;
         private TcpListener listener;
 
@@ -89,6 +91,7 @@ namespace Plc
                 return new byte[] { (byte)(function | 0x80), 2 };
             lock (Registers)
             {
+                Requests++;
                 if (function == 16)
                 {
                     for (int i = 0; i < count; i++)
