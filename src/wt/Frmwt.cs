@@ -23,8 +23,8 @@ namespace JALRINOR.wt
         private Thread receiveDataThread;
         private ModbusClient tcpClient;
         private string ipAddress = ConfigurationManager.AppSettings["IPAddress"];
-        private int port1 = 502;
-        private bool isTryingToCon = false;
+        private int port = 502;
+        private bool isConnected = false;
         private string encryptionKey = "YOUR_32_CHAR_AES256_KEY_HERE____";
         public string PSN = "";
         public string PSN2 = "";
@@ -32,7 +32,7 @@ namespace JALRINOR.wt
         public Frmwt(string ParentId)
         {
             InitializeComponent();
-            receiveDataThread = new Thread(ReceiveSerialData);
+            receiveDataThread = new Thread(ReceiveData);
             receiveDataThread.IsBackground = true;
             try
             {
@@ -45,7 +45,7 @@ namespace JALRINOR.wt
             dataGridView1.DataSource = System_Bll.GetSystemLog(FrmLogin.LocalIP);
             macBox.Text = GetMacByNetworkInterface();
         }
-        private void ReceiveSerialData()
+        private void ReceiveData()
         {
             while (!IsDisposed)
             {
@@ -70,7 +70,7 @@ namespace JALRINOR.wt
         }
         private string ModbusTCPReadString(int startingAddress, int quantity)
         {
-            ConnectServer(ipAddress, port1);
+            ConnectServer(ipAddress, port);
             int[] values = tcpClient.ReadHoldingRegisters(startingAddress, quantity);
             string s = "";
             for (int i = 0; i < quantity; i++)
@@ -105,7 +105,7 @@ namespace JALRINOR.wt
         }
         public void ConnectServer(string ip, int port)
         {
-            if (isTryingToCon)
+            if (isConnected)
             {
                 return;
             }
@@ -128,7 +128,7 @@ namespace JALRINOR.wt
                 {
                     radioButton1.Invoke(obj);
                 }
-                isTryingToCon = true;
+                isConnected = true;
             }
             catch (Exception ex)
             {
@@ -150,7 +150,7 @@ namespace JALRINOR.wt
         }
         private string ModbusTCPRead(int startingAddress, int quantity)
         {
-            ConnectServer(ipAddress, port1);
+            ConnectServer(ipAddress, port);
             string data = "";
             try
             {
@@ -164,21 +164,21 @@ namespace JALRINOR.wt
             }
             catch (Exception ex)
             {
-                isTryingToCon = false;
+                isConnected = false;
                 tcpClient.Disconnect();
             }
             return data;
         }
         private void ModbusTCPWrite(int address, int value)
         {
-            ConnectServer(ipAddress, port1);
+            ConnectServer(ipAddress, port);
             try
             {
                 tcpClient.WriteMultipleRegisters(address, new int[] { value });
             }
             catch (Exception ex)
             {
-                isTryingToCon = false;
+                isConnected = false;
                 tcpClient.Disconnect();
             }
         }
