@@ -246,7 +246,7 @@ namespace JALRINOR.wt
             this.Font = new System.Drawing.Font("宋体", 9F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(134)));
             this.Name = "Frmwt";
             this.Text = "四码合一";
-            this.FormClosed += new System.Windows.Forms.FormClosedEventHandler(this.FrmExpress_FormClosed);
+            this.FormClosed += new System.Windows.Forms.FormClosedEventHandler(this.Frmwt_FormClosed);
             this.groupBox1.ResumeLayout(false);
             this.groupBox1.PerformLayout();
             ((System.ComponentModel.ISupportInitialize)(this.dataGridView1)).EndInit();

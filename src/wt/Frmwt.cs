@@ -243,7 +243,7 @@ namespace JALRINOR.wt
             return Convert.ToBase64String(resultArray, 0, resultArray.Length);
         }
         [Obsolete]
-        private void FrmExpress_FormClosed(object sender, FormClosedEventArgs e)
+        private void Frmwt_FormClosed(object sender, FormClosedEventArgs e)
         {
             try
             {
