@@ -259,9 +259,8 @@ namespace JALRINOR.wt
         {
             String encryptedText = AES256_Encrypt(textToEncrypt, encryptionKey);
             WebService.WMISoapClient wm = new WebService.WMISoapClient();
-            String WI6027content = wm.WMI01(encryptedText);
-            JObject outWI6027 = (JObject)JsonConvert.DeserializeObject(WI6027content);
-            return outWI6027;
+            String responseContent = wm.WMI01(encryptedText);
+            return (JObject)JsonConvert.DeserializeObject(responseContent);
         }
 
         /// <summary>
@@ -280,8 +279,7 @@ namespace JALRINOR.wt
             jsonWI6027 += "\"mac\":\"" + strMac + "\",";
             jsonWI6027 += "\"hostName\":\"" + Environment.MachineName + "\"";
             jsonWI6027 += "}}";
-            JObject outWI6027 = MES_Interface(jsonWI6027, encryptionKey);
-            return outWI6027;
+            return MES_Interface(jsonWI6027, encryptionKey);
         }
         /// <summary>
         /// PSN条码比对
