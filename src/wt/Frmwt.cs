@@ -2,7 +2,6 @@ using System;
 using System.Linq;
 using System.Windows.Forms;
 
-// Import required namespaces
 using System.IO.Ports;
 using System.Threading;
 using JALRINOR.BLL;
@@ -50,7 +49,6 @@ namespace JALRINOR.wt
             while (!IsDisposed)
             {
                 ProcessDelegate obj = new ProcessDelegate(LabelShow);
-                var data = ModbusTCPRead(5, 1).Trim('\n');
                 if (ModbusTCPRead(5, 1).Trim('\n') == "1")
                 {
                     try
