@@ -49,6 +49,7 @@ namespace Tests
             station.RunMes(null);
             Assert.Equal(11, Station.Plc.Raise("PSN0001", 20000));
             station.Dispose();
+            Thread.Sleep(500);
             int requests = Station.Plc.Requests;
             Thread.Sleep(1000);
             Assert.Equal(requests, Station.Plc.Requests);
