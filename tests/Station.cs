@@ -68,6 +68,7 @@ namespace Tests
             dataFile = Path.GetTempFileName();
             File.WriteAllText(dataFile, data.ToString());
             Mes = new MesServer(new WMISoapClient().Endpoint.Address.Uri.ToString(), key, dataFile);
+            File.Delete(dataFile);
             Mes.Start();
         }
 
